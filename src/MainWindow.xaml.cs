@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using FoneSign.Properties;
 using FoneSign.Setting;
 using FoneSign.Class;
 using FoneSign.Tutorial;
@@ -1264,10 +1263,10 @@ namespace FoneSign
                         PPSignature.FoxitPDFRdr_ErrorID errFoxitID = (PPSignature.FoxitPDFRdr_ErrorID)iWRet;
                         switch (errFoxitID)
                         {
-                            case PPSignature.FoxitPDFRdr_ErrorID.FXPDFR_EID_ONLY_SUPPORT_V7Dot2xAndAboveVersion:
-                            case PPSignature.FoxitPDFRdr_ErrorID.FXPDFR_EID_FindMainFrame:
-                            case PPSignature.FoxitPDFRdr_ErrorID.FXPDFR_EID_SignatureButtonNotFound:
-                            case PPSignature.FoxitPDFRdr_ErrorID.FXPDFR_EID_UserAbortOrTimeExpired:
+                            case PPSignature.FoxitPDFRdr_ErrorID.FIPDFR_EID_GetFolderPath:
+                            case PPSignature.FoxitPDFRdr_ErrorID.FIPDFR_EID_AccessibleObjectFromWindow:
+                            case PPSignature.FoxitPDFRdr_ErrorID.FIPDFR_EID_UserAbortOrWaitingTimeExpired:
+                            case PPSignature.FoxitPDFRdr_ErrorID.FIPDFR_EID_FindOpenFileDlgOpenFileButton:
                                 {
                                     ShowTrayIconTip(g_BProperty.TrayIcon_Application_String,
                                      g_BProperty.Protocol_Status_Sign_Failed, System.Windows.Forms.ToolTipIcon.Error, 10);
@@ -1276,7 +1275,7 @@ namespace FoneSign
 
                                 }
                                 break;
-                            case PPSignature.FoxitPDFRdr_ErrorID.FXPDFR_EID_NOERROR:
+                            case PPSignature.FoxitPDFRdr_ErrorID.FIPDFR_EID_NOERROR:
                                 bSignSuccess = true;
                                 break;
                         }

@@ -68,7 +68,7 @@ namespace FoneSign.Class
 
         /// <summary>
         /// The native return is cast straight to this enum, so members must keep their implicit
-        /// numbers, TID_MSWORD = 1 through TID_OPENOFFICE = 12. Inserting or reordering a member
+        /// numbers, TID_MSWORD = 1 through TID_LIBREOFFICE = 13. Inserting or reordering a member
         /// shifts every mapping.
         /// </summary>
         public enum TargetAPId
@@ -85,7 +85,8 @@ namespace FoneSign.Class
             TID_ACROBAT_PDF_READER_V11_0x_SIGN_WITH_CERT,
             TID_ACROBAT_PDF_READER_DC,
             TID_FOXIT_PDF_READER,
-            TID_OPENOFFICE
+            TID_OPENOFFICE,
+            TID_LIBREOFFICE
         };
 
         // ************************* Member methods *************************

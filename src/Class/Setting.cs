@@ -13,6 +13,9 @@ namespace FoneSign.Class
     /// </summary>
     public class AppConfig : INotifyPropertyChanged
     {
+        public enum Lang { CHT = 1, CHS, ENG };
+        public enum ON_OFF { OFF = 0, ON };
+
         /// <summary>
         /// Any integer that parses is returned as is, even one outside eLangID. Only a read or
         /// parse exception leads to the system-language fallback below.
@@ -168,6 +171,12 @@ namespace FoneSign.Class
         }
 
     }
+    public enum eLangID { LANGID_CHT = 1, LANGID_CHS, LANGID_ENG, LANGID_JPN };
+    public enum UILanguage { CHT1 = 1028, CHT2 = 3076, CHS = 2052, JPN = 1041 };
+    public enum eAutoUpdate { AUTOUPDATE_FLAG_OFF = 0, AUTOUPDATE_FLAG_ON };
+    public enum eAutoRun { AUTORUN_FLAG_OFF = 0, AUTORUN_FLAG_ON };
+    public enum eAutoFit { AUTOFIT_FLAG_OFF = 0, AUTOFIT_FLAG_ON };
+
     /// <summary>
     /// Localised interface strings. Only the setters from AboutDlg_Title through Wizard_Button_Done
     /// raise PropertyChanged. The tray, status and other strings after them are stored silently, so
