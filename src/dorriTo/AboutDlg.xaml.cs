@@ -36,6 +36,14 @@ namespace dorriTo
         {
             INIFile ini;
 
+            // The options show the stored settings, so OK keeps what the user does not change.
+            Btn_LangCHT.IsChecked = (g_config.UILang == (int)AppConfig.Lang.CHT);
+            Btn_LangCHS.IsChecked = (g_config.UILang == (int)AppConfig.Lang.CHS);
+            Btn_LangENG.IsChecked = (g_config.UILang == (int)AppConfig.Lang.ENG);
+            CB_AutoRun.IsChecked = (g_config.AutoRun == (int)AppConfig.ON_OFF.ON);
+            CB_AutoUpdate.IsChecked = (g_config.AutoUpdate == (int)AppConfig.ON_OFF.ON);
+            CB_AutoFit.IsChecked = (g_config.AutoFit == (int)AppConfig.ON_OFF.ON);
+
             ini = new INIFile(System.Windows.Forms.Application.StartupPath + "\\Version.ini");
 
             PRODUCTVERSION.Content = g_BProperty.TrayIcon_Application_String + " " + ini.Read("Version", "Main");
