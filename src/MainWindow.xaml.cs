@@ -628,6 +628,16 @@ namespace FoneSign
         private void g_ConvertToPDFThread_DoWork(object sender, DoWorkEventArgs e)
         {
             DebugWriter.WriteLog("{MainWindow}[g_ConvertToPDFThread_DoWork]...");
+            if (!String.Equals(System.IO.Path.GetExtension(g_DownLoadFilePath), ".pdf", StringComparison.OrdinalIgnoreCase))
+            {
+                // An image becomes a PDF beside it, and that PDF is what RunWorkerCompleted opens.
+                g_PDFFilePath = System.IO.Path.ChangeExtension(g_DownLoadFilePath, ".pdf");
+                ConvertToPDF convertObj = new ConvertToPDF();
+                if (convertObj.ConvertImageToPDF(g_DownLoadFilePath, g_PDFFilePath) == (int)ConvertToPDF.ERR_CONVERTTOPDF.SUCCESS)
+                {
+                    g_DownLoadFilePath = g_PDFFilePath;
+                }
+            }
             DebugWriter.WriteLog("{MainWindow}[g_ConvertToPDFThread_DoWork]...done");
         }
         private void g_DownLoadThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -696,6 +706,10 @@ namespace FoneSign
 
             g_ShowCollectonStrokes.Tick += new EventHandler(g_ShowCollectonStrokes_Tick);
             g_ShowCollectonStrokes.Interval = new TimeSpan(0, 0, 10);
+
+            g_CheckAPVersionTimer.Tick += new EventHandler(g_CheckAPVersionTimer_Tick);
+            g_CheckAPVersionTimer.Interval = new TimeSpan(0, 0, 10);
+            g_CheckAPVersionTimer.Start();
             DebugWriter.WriteLog("{MainWindow}[TimerInitial]...done");
         }
 
@@ -719,7 +733,10 @@ namespace FoneSign
             //only execute once 
             DebugWriter.WriteLog("{MainWindow}[g_CheckAPVersionTimer_Tick]...");
             g_CheckAPVersionTimer.IsEnabled = false;
-
+            if (g_config.AutoUpdate == (int)eAutoUpdate.AUTOUPDATE_FLAG_ON)
+            {
+                AutoUpdater.Check(0);
+            }
             DebugWriter.WriteLog("{MainWindow}[g_CheckAPVersionTimer_Tick]...done");
         }
 
