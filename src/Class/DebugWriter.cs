@@ -6,29 +6,30 @@ namespace FoneSign.Class
     /// <summary>
     /// Debug log of the program. Nothing is written until DebugOn is called (-debug, or an
     /// unhandled exception); from then on every line goes with its time to Debug.log in the
-    /// roaming SollaNo\FoneSign folder. The worker threads log too, so writes are serialised.
+    /// roaming SollaNo\FoneSign folder, which DebugOn makes. The worker threads log too, so
+    /// writes are serialised.
     /// </summary>
     public static class DebugWriter
     {
         private static readonly object g_Lock = new object();
-        private static bool g_bDebugOn = false;
+        private static string g_strLogPath = null;
 
         public static void DebugOn()
         {
-            g_bDebugOn = true;
+            string strFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\SollaNo\\FoneSign";
+            Directory.CreateDirectory(strFolder);
+            g_strLogPath = strFolder + "\\Debug.log";
         }
 
         public static void WriteLog(string strLog)
         {
-            if (!g_bDebugOn)
+            if (g_strLogPath == null)
             {
                 return;
             }
-            string strFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\SollaNo\\FoneSign";
             lock (g_Lock)
             {
-                Directory.CreateDirectory(strFolder);
-                File.AppendAllText(strFolder + "\\Debug.log", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + strLog + Environment.NewLine);
+                File.AppendAllText(g_strLogPath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + strLog + Environment.NewLine);
             }
         }
     }
