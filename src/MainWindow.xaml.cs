@@ -27,6 +27,7 @@ using System.Reflection;
 using System.IO;
 using System.Drawing;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Xml.Linq;
 using System.Threading;
 
@@ -72,9 +73,9 @@ namespace FoneSign
         AboutDlg g_AboutDlg = null;
 
         
-        Queue<IntPtr> g_RawDataPointerQueue = new Queue<IntPtr>();
-        Queue<Int32> g_RawDataSizeQueue = new Queue<Int32>();
-        Queue<byte[]> g_DecodePackage = new Queue<byte[]>();
+        ConcurrentQueue<IntPtr> g_RawDataPointerQueue = new ConcurrentQueue<IntPtr>();
+        ConcurrentQueue<Int32> g_RawDataSizeQueue = new ConcurrentQueue<Int32>();
+        ConcurrentQueue<byte[]> g_DecodePackage = new ConcurrentQueue<byte[]>();
 
         IntPtr g_HidBuffer = IntPtr.Zero;
         IntPtr g_WritePtr = IntPtr.Zero;
@@ -217,8 +218,7 @@ namespace FoneSign
             else if(e.Mode == Microsoft.Win32.PowerModes.Resume)
             {
                 DebugWriter.WriteLog("PowerModes.Resume!");
-                InitHID();
-                g_IsInit = true;
+                g_IsInit = InitHID();
             }
             DebugWriter.WriteLog("{MainWindow}[SystemEvents_PowerModeChanged]...");
         }
@@ -413,10 +413,11 @@ namespace FoneSign
 
             double W = 0;
             double H = 0;
-            while (true)
+            while (endFont > 0.1f)
             {
                 tempFont = new Font("Verdana", endFont);
                 sizef = g.MeasureString(drawString, tempFont);
+                tempFont.Dispose();
                 g_PrintTextSizef = sizef;
                 
                 if (sizef.Width < RWidth && sizef.Height < RHeight)
@@ -428,6 +429,7 @@ namespace FoneSign
                     endFont -= 0.05f;
                 }
             }
+            tempBrush.Dispose();
             DebugWriter.WriteLog("{MainWindow}[FindFontSize]...done");
             return endFont;
         }
@@ -484,6 +486,7 @@ namespace FoneSign
                     g.Restore(state);
                     image.Save(g_PNGFilePath, System.Drawing.Imaging.ImageFormat.Png);
                     image.Dispose();
+                    f.Dispose();
                 }
                 else
                 {
@@ -530,9 +533,11 @@ namespace FoneSign
                     DebugWriter.WriteLog("DrawString...done");
                     image.Save(g_PNGFilePath, System.Drawing.Imaging.ImageFormat.Png);
                     image.Dispose();
+                    f.Dispose();
                 }
             }
             g.Dispose();
+            image.Dispose();
 
 
             RenderTargetBitmap bmp = new RenderTargetBitmap((int)strokesPath.Width, (int)strokesPath.Height, 96, 96, PixelFormats.Default);
@@ -1319,8 +1324,7 @@ namespace FoneSign
                     DebugWriter.WriteLog("DBT_DEVICEARRIVAL!");
                     if (g_IsInit == false)
                     {
-                        InitHID();
-                        g_IsInit = true;
+                        g_IsInit = InitHID();
                     }
                 }
                 else if (wParam.ToInt32() == Win32Func.DBT_DEVICEREMOVECOMPLETE)
@@ -1370,7 +1374,7 @@ namespace FoneSign
             DebugWriter.WriteLog("{MainWindow}[g_CopyRawDataAndDecode_RunWorkerCompleted]...");
             if (g_DecodePackage.Count > 0)
             {
-                byte[] package = g_DecodePackage.Dequeue();
+                g_DecodePackage.TryDequeue(out byte[] package);
                 try
                 {
                     DecodePackage(package);
@@ -1549,12 +1553,13 @@ namespace FoneSign
                 if ((g_RawDataPointerQueue.Count == 0) || (g_RawDataSizeQueue.Count == 0))
                 {
                     m.ReleaseMutex();
+                    m.Close();
                     DebugWriter.WriteLog("RawData Pointer Queue is null or Size Queue is null");
                     return;
                 }
 
-                IntPtr rawDataPtr = g_RawDataPointerQueue.Dequeue();
-                Int32 rawDataSize = g_RawDataSizeQueue.Dequeue();
+                g_RawDataPointerQueue.TryDequeue(out IntPtr rawDataPtr);
+                g_RawDataSizeQueue.TryDequeue(out Int32 rawDataSize);
                 DebugWriter.WriteLog("RawData Pointer :" + rawDataPtr + ", RawData Size : " + rawDataSize);
 
                 
@@ -1621,10 +1626,10 @@ namespace FoneSign
             }
             catch (Exception ex)
             {
-                m.ReleaseMutex();
                 DebugWriter.WriteLog("WriteToRingBuffer Exception : " + ex.Message);
             }
             m.ReleaseMutex();
+            m.Close();
             DebugWriter.WriteLog("{MainWindow}[WriteToRingBuffer]...done");
         }
 
@@ -2178,7 +2183,8 @@ namespace FoneSign
                                     if (iCheckSum != package[i])
                                     {
                                         DebugWriter.WriteLog("[Checksum failed]iCheckSum : " + iCheckSum + ", package : " + package[i]);
-                                        for (int j = g_SignPointList.Count - 1; j > (g_SignPointList.Count - iIndex); j--)
+                                        int iLastKeepIndex = g_SignPointList.Count - iIndex;
+                                        for (int j = g_SignPointList.Count - 1; j > iLastKeepIndex; j--)
                                         {
                                             g_SignPointList.RemoveAt(j);
                                         }

@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using FoneSign.Class;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
@@ -80,12 +81,21 @@ namespace FoneSign.Tests
         }
 
         [Fact]
-        public void ResponseWithoutContentDispositionSavesNothing()
+        public void ResponseWithoutContentDispositionIsClosedAndSavesNothing()
         {
             string savePath = "unchanged";
 
-            new DownLoadFromShareLink().DownLoad(CloudStorageType.GoogleDrive, baseUrl + "nofile", folder, ref savePath);
+            // The response is closed: a host gets two connections by default, so two responses
+            // left open would hold the third request back.
+            Task downloads = Task.Run(() =>
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    new DownLoadFromShareLink().DownLoad(CloudStorageType.GoogleDrive, baseUrl + "nofile", folder, ref savePath);
+                }
+            });
 
+            Assert.True(downloads.Wait(TimeSpan.FromSeconds(10)));
             Assert.Equal("unchanged", savePath);
             Assert.False(Directory.Exists(folder));
         }

@@ -50,9 +50,11 @@ namespace FoneSign.Class
             XGraphics graphics = XGraphics.FromPdfPage(ImgPage);
 
             graphics.DrawImage(image, new XPoint(0, 0));
+            graphics.Dispose();
 
 
             pdf.Save(strDstFile);
+            image.Dispose();
             DebugWriter.WriteLog("{ConvertToPDF}[ConvertImageToPDF]...done");
             return retCode;
         }

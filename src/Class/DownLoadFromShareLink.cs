@@ -82,66 +82,79 @@ namespace FoneSign.Class
             WebResponse rep = req.GetResponse();
             DebugWriter.WriteLog("GetResPonse...done");
 
-            foreach (string key in rep.Headers.AllKeys)
+            try
             {
-                DebugWriter.WriteLog(key + ": " + rep.Headers[key].ToString());
-            }
+                foreach (string key in rep.Headers.AllKeys)
+                {
+                    DebugWriter.WriteLog(key + ": " + rep.Headers[key].ToString());
+                }
 
-            // The file name comes only from the Content-Disposition header. Without that header
-            // the file is not saved.
-            string cd = rep.Headers["content-disposition"];
+                // The file name comes only from the Content-Disposition header. Without that header
+                // the file is not saved.
+                string cd = rep.Headers["content-disposition"];
 
-            if (cd == null)
-            {
-                DebugWriter.WriteLog("Cannot Identify File Type");
-                return;
-            }
-            if (cd.Length <= 0)
-            {
-                DebugWriter.WriteLog("Cannot Identify File Type");
-                return;
-            }
+                if (cd == null)
+                {
+                    DebugWriter.WriteLog("Cannot Identify File Type");
+                    return;
+                }
+                if (cd.Length <= 0)
+                {
+                    DebugWriter.WriteLog("Cannot Identify File Type");
+                    return;
+                }
 
-            ContentDisposition contentDisposition = new ContentDisposition(cd);
+                ContentDisposition contentDisposition = new ContentDisposition(cd);
             
-            String fileFullName = contentDisposition.FileName;
-            if (fileFullName != null)
-            {
-                // Only the last path segment is kept, so a header name such as "a\b\c.pdf" is
-                // written as "c.pdf" inside strSaveFolder. "." and ".." are refused below.
-                fileFullName = Path.GetFileName(fileFullName);
-            }
-            if (String.IsNullOrEmpty(fileFullName) || fileFullName == "." || fileFullName == "..")
-            {
-                DebugWriter.WriteLog("Cannot Identify File Name");
-                return;
-            }
+                String fileFullName = contentDisposition.FileName;
+                if (fileFullName != null)
+                {
+                    // Only the last path segment is kept, so a header name such as "a\b\c.pdf" is
+                    // written as "c.pdf" inside strSaveFolder. "." and ".." are refused below.
+                    fileFullName = Path.GetFileName(fileFullName);
+                }
+                if (String.IsNullOrEmpty(fileFullName) || fileFullName == "." || fileFullName == "..")
+                {
+                    DebugWriter.WriteLog("Cannot Identify File Name");
+                    return;
+                }
 
-            DebugWriter.WriteLog("Directory.Exists(" + strSaveFolder + ")");
-            if (!Directory.Exists(strSaveFolder))
-            {
-                Directory.CreateDirectory(strSaveFolder);
-                DebugWriter.WriteLog("CreateDirectory(" + strSaveFolder + ")");
+                DebugWriter.WriteLog("Directory.Exists(" + strSaveFolder + ")");
+                if (!Directory.Exists(strSaveFolder))
+                {
+                    Directory.CreateDirectory(strSaveFolder);
+                    DebugWriter.WriteLog("CreateDirectory(" + strSaveFolder + ")");
+                }
+
+                // FileMode.Create overwrites any existing file of the same name.
+                strSavePath = strSaveFolder + "\\" + fileFullName;
+                FileStream fs = new FileStream(strSavePath, FileMode.Create);
+                DebugWriter.WriteLog("Create File : " + strSavePath);
+
+                try
+                {
+                    DebugWriter.WriteLog(fileFullName);
+                    Stream st = rep.GetResponseStream();
+                    // Copies in 4096-byte chunks until Read returns 0, which marks the end of the
+                    // stream.
+                    byte[] buff = new byte[4096];
+                    int bufflen = st.Read(buff, 0, buff.Length);
+                    while (bufflen > 0)
+                    {
+                        fs.Write(buff, 0, bufflen);
+                        bufflen = st.Read(buff, 0, buff.Length);
+                    };
+                    fs.Flush();
+                }
+                finally
+                {
+                    fs.Close();
+                }
             }
-
-            // FileMode.Create overwrites any existing file of the same name.
-            strSavePath = strSaveFolder + "\\" + fileFullName;
-            FileStream fs = new FileStream(strSavePath, FileMode.Create);
-            DebugWriter.WriteLog("Create File : " + strSavePath);
-
-            DebugWriter.WriteLog(fileFullName);
-            Stream st = rep.GetResponseStream();
-            // Copies in 4096-byte chunks until Read returns 0, which marks the end of the stream.
-            byte[] buff = new byte[4096];
-            int bufflen = st.Read(buff, 0, buff.Length);
-            while (bufflen > 0)
+            finally
             {
-                fs.Write(buff, 0, bufflen);
-                bufflen = st.Read(buff, 0, buff.Length);
-            };
-            fs.Flush();
-            fs.Close();
-            rep.Close();
+                rep.Close();
+            }
             DebugWriter.WriteLog("{DownLoadFromShareLink}[DownLoad]...done");
         }
     }

@@ -25,8 +25,8 @@ namespace FoneSign.Class
 			INIFile iNIFile = new INIFile(SettingPath);
 			string text = iNIFile.Read("UILang", "LangID");
 			DebugWriter.WriteLog("{UILang}[LangID] : " + text);
-			// A saved LangID is kept only if it is 1, 2 or 3; an out-of-range or overflowing value
-			// is cleared so the system language decides instead.
+			// A saved LangID is kept only if it is 1, 2 or 3; an out-of-range, non-numeric or
+			// overflowing value is cleared so the system language decides instead.
 			if (text != "")
 			{
 				try
@@ -37,7 +37,7 @@ namespace FoneSign.Class
 						text = "";
 					}
 				}
-				catch (OverflowException)
+				catch (Exception)
 				{
 					text = "";
 				}
