@@ -485,7 +485,6 @@ namespace FoneSign
                     g.DrawString(g_SignatureString, f, System.Drawing.Brushes.Gray, new System.Drawing.PointF(0, 0));
                     g.Restore(state);
                     image.Save(g_PNGFilePath, System.Drawing.Imaging.ImageFormat.Png);
-                    image.Dispose();
                     f.Dispose();
                 }
                 else
@@ -532,7 +531,6 @@ namespace FoneSign
                         
                     DebugWriter.WriteLog("DrawString...done");
                     image.Save(g_PNGFilePath, System.Drawing.Imaging.ImageFormat.Png);
-                    image.Dispose();
                     f.Dispose();
                 }
             }
