@@ -50,8 +50,8 @@ namespace FoneSign
         const int g_ProtocolVersion_PC = 2;
         int g_iMaxBytes;
 
-        const uint UDM_CB_MSG_FOR_RX_FOCUS_APP = 1124;
-        const uint UDM_CB_MSG_FOR_RX_SendTransSigImage = 1125;
+        const uint UDM_CB_MSG_FOR_RX_FOCUS_APP = PPSignature.UDM_CB_MSG_FOR_RX_FOCUS_APP;
+        const uint UDM_CB_MSG_FOR_RX_SendTransSigImage = PPSignature.UDM_CB_MSG_FOR_RX_SendTransSigImage;
 
         AppConfig g_config;
         public StringManager g_StringManager;
@@ -802,7 +802,7 @@ namespace FoneSign
             }
             else
             {
-                if (g_config.AutoRun == 1)
+                if (g_config.AutoRun == (int)eAutoRun.AUTORUN_FLAG_ON)
                 {
                     DebugWriter.WriteLog("config AutoRun is true");
                     if (Win32Func.IsAutoStartEnabled("FoneSign", "\"" + exePath + "\" -autoRun") == false)
@@ -1790,7 +1790,7 @@ namespace FoneSign
             if (iTotalSizeUintPC == 2)
             {
                 fePackage = package;
-                if ((fePackage[2] == 0x08) && (fePackage[3] == 0x00))
+                if ((fePackage[(int)PPProtolIndex.CATEGORY] == (int)PPProtocol_Category.StrokesData) && (fePackage[(int)PPProtolIndex.DATAENCODINGTYPE] == (int)StrokesDataEncodingType.NORMALSTROKES))
                 {
                     //Checksum[4] -> from buffer[0] to buffer[9] 
                     Byte iCheckSum = 0x00;
@@ -1855,7 +1855,7 @@ namespace FoneSign
                 if (Product > (int)PPProduct.FONESIGN)
                 {
                     int tmpProduct = (int)fePackage[(int)PPProtolIndex.PRODUCTID];
-                    if (tmpProduct != 2)
+                    if (tmpProduct != (int)PPProduct.FONESIGN)
                     {
                         DebugWriter.WriteLog("Not FoneSign Product , Now :"+ tmpProduct);
                         return;
@@ -1872,7 +1872,7 @@ namespace FoneSign
                 else if (Product < g_ProtocolVersion_PC)
                 {
                     int tmpProduct = (int)fePackage[(int)PPProtolIndex.PRODUCTID];
-                    if (tmpProduct != 2)
+                    if (tmpProduct != (int)PPProduct.FONESIGN)
                     {
                         DebugWriter.WriteLog("Not FoneSign Product , Now :" + tmpProduct);
                         return;
@@ -1920,14 +1920,14 @@ namespace FoneSign
                         }
 
                         int DataEncodeType = fePackage[(int)PPProtolIndex.DATAENCODINGTYPE];
-                        byte[] iBufferSize = new byte[4] { fePackage[4], fePackage[5], 0x00, 0x00 };
+                        byte[] iBufferSize = new byte[4] { fePackage[(int)PPProtolIndex.DATASIZE], fePackage[(int)PPProtolIndex.DATASIZE + 1], 0x00, 0x00 };
 
                         int DataSize = BitConverter.ToInt32(iBufferSize, 0);
                         byte[] dataPackage = new byte[DataSize];
 
                         for (int i = 0; i < DataSize; i++)
                         {
-                            dataPackage[i] = fePackage[6 + i];
+                            dataPackage[i] = fePackage[(int)PPProtolIndex.DATASTARTINDEX + i];
                         }
 
                         String ss = null;
@@ -1978,14 +1978,14 @@ namespace FoneSign
                         }
 
                         int DataEncodeType = fePackage[(int)PPProtolIndex.DATAENCODINGTYPE];
-                        byte[] iBufferSize = new byte[4] { fePackage[4], fePackage[5], 0x00, 0x00 };
+                        byte[] iBufferSize = new byte[4] { fePackage[(int)PPProtolIndex.DATASIZE], fePackage[(int)PPProtolIndex.DATASIZE + 1], 0x00, 0x00 };
 
                         int DataSize = BitConverter.ToInt32(iBufferSize, 0);
                         byte[] dataPackage = new byte[DataSize];
 
                         for (int i = 0; i < DataSize; i++)
                         {
-                            dataPackage[i] = fePackage[6 + i];
+                            dataPackage[i] = fePackage[(int)PPProtolIndex.DATASTARTINDEX + i];
                         }
 
                         String ss = null;
@@ -2032,12 +2032,12 @@ namespace FoneSign
                         DebugWriter.WriteLog("PPProtocol_Category.TextData...");
 
                         int DataEncodeType = fePackage[(int)PPProtolIndex.DATAENCODINGTYPE];
-                        byte[] iBufferSize = new byte[4] { fePackage[4], fePackage[5], 0x00, 0x00 };
+                        byte[] iBufferSize = new byte[4] { fePackage[(int)PPProtolIndex.DATASIZE], fePackage[(int)PPProtolIndex.DATASIZE + 1], 0x00, 0x00 };
                         int DataSize = BitConverter.ToInt32(iBufferSize, 0);
                         byte[] dataPackage = new byte[DataSize];
                         for (int i = 0; i < DataSize; i++)
                         {
-                            dataPackage[i] = fePackage[6 + i];
+                            dataPackage[i] = fePackage[(int)PPProtolIndex.DATASTARTINDEX + i];
                         }
 
                         String ss = null;
@@ -2220,13 +2220,13 @@ namespace FoneSign
                                 case (int)StrokesDataEncodingType.PENSTYLE:
                                     {
                                         DebugWriter.WriteLog("StrokesDataEncodingType.PENSTYLE...");
-                                        byte[] penStyleIndex = new byte[4] { fePackage[4], fePackage[5], 0x00, 0x00 };
+                                        byte[] penStyleIndex = new byte[4] { fePackage[(int)PPProtolIndex.DATASIZE], fePackage[(int)PPProtolIndex.DATASIZE + 1], 0x00, 0x00 };
                                         int iDataSize = BitConverter.ToInt32(penStyleIndex, 0);
                                         byte[] dataPackage = new byte[iDataSize];
 
                                         for (int i = 0; i < iDataSize; i++)
                                         {
-                                            dataPackage[i] = fePackage[6 + i];
+                                            dataPackage[i] = fePackage[(int)PPProtolIndex.DATASTARTINDEX + i];
                                         }
 
                                         int iPenType = dataPackage[(int)PenStyleIndex.PENTYPE];
@@ -2258,12 +2258,12 @@ namespace FoneSign
                                 case (int)StrokesDataEncodingType.DRAWINGAREA:
                                     {
                                         DebugWriter.WriteLog("StrokesDataEncodingType.DRAWINGAREA...");
-                                        byte[] iSubPackageSize = new byte[4] { fePackage[4], fePackage[5], 0x00, 0x00 };                                        
+                                        byte[] iSubPackageSize = new byte[4] { fePackage[(int)PPProtolIndex.DATASIZE], fePackage[(int)PPProtolIndex.DATASIZE + 1], 0x00, 0x00 };                                        
                                         int iDataSize = BitConverter.ToInt32(iSubPackageSize, 0);
                                         byte[] dataPackage = new byte[iDataSize];
                                         for (int i = 0; i < iDataSize; i++)
                                         {
-                                            dataPackage[i] = fePackage[6 + i];
+                                            dataPackage[i] = fePackage[(int)PPProtolIndex.DATASTARTINDEX + i];
                                         }
 
                                         byte[] iCanvasWidth = new byte[4] { dataPackage[0], dataPackage[1], 0x00, 0x00 };

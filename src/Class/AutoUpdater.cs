@@ -18,19 +18,19 @@ namespace FoneSign.Class
 
             switch (g_config.UILang)
             {
-                case 1: //ChineseTrad
+                case (int)eLangID.LANGID_CHT: //ChineseTrad
                     retCode = "0404"; //zh-TW
                     break;
 
-                case 2: //ChineseSimp
+                case (int)eLangID.LANGID_CHS: //ChineseSimp
                     retCode = "0804"; //zh-CN
                     break;
 
-                case 3: //English
+                case (int)eLangID.LANGID_ENG: //English
                     retCode = "0409"; //en-US
                     break;
 
-                case 4:
+                case (int)eLangID.LANGID_JPN:
                     retCode = "0411";
                     break;
 

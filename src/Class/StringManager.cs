@@ -50,18 +50,18 @@ namespace FoneSign.Class
 				{
 				// The two IDs in this case map to 1 (CHT), the next to 2 (CHS), and any other
 				// system language to 3 (ENGLISH).
-				case 1028:
-				case 3076:
-					text = Convert.ToString(1);
-					g_config.UILang = 1;
+				case (int)UILanguage.CHT1:
+				case (int)UILanguage.CHT2:
+					text = Convert.ToString((int)AppConfig.Lang.CHT);
+					g_config.UILang = (int)AppConfig.Lang.CHT;
 					break;
-				case 2052:
-					text = Convert.ToString(2);
-					g_config.UILang = 2;
+				case (int)UILanguage.CHS:
+					text = Convert.ToString((int)AppConfig.Lang.CHS);
+					g_config.UILang = (int)AppConfig.Lang.CHS;
 					break;
 				default:
-					text = Convert.ToString(3);
-					g_config.UILang = 3;
+					text = Convert.ToString((int)AppConfig.Lang.ENG);
+					g_config.UILang = (int)AppConfig.Lang.ENG;
 					break;
 				}
 			}
@@ -70,10 +70,10 @@ namespace FoneSign.Class
 			// 3 lands in the default branch.
 			switch (Convert.ToInt32(text))
 			{
-			case 1:
+			case (int)AppConfig.Lang.CHT:
 				StrLang = "CHT";
 				break;
-			case 2:
+			case (int)AppConfig.Lang.CHS:
 				StrLang = "CHS";
 				break;
 			default:

@@ -28,21 +28,21 @@ namespace FoneSign.Tutorial
             // image collapsed.
             switch (g_Conig.UILang)
             {
-                case 1:
+                case (int)FoneSign.Class.AppConfig.Lang.CHT:
                     PageImgCHT1.Visibility = Visibility.Visible;
                     PageImgCHT2.Visibility = Visibility.Visible;
                     PageImgCHT3.Visibility = Visibility.Visible;
                     PageImgCHT4.Visibility = Visibility.Visible;
                     break;
 
-                case 2:
+                case (int)FoneSign.Class.AppConfig.Lang.CHS:
                     PageImgCHS1.Visibility = Visibility.Visible;
                     PageImgCHS2.Visibility = Visibility.Visible;
                     PageImgCHS3.Visibility = Visibility.Visible;
                     PageImgCHS4.Visibility = Visibility.Visible;
                     break;
 
-                case 3:
+                case (int)FoneSign.Class.AppConfig.Lang.ENG:
                     PageImgENG1.Visibility = Visibility.Visible;
                     PageImgENG2.Visibility = Visibility.Visible;
                     PageImgENG3.Visibility = Visibility.Visible;

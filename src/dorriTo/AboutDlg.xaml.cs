@@ -163,13 +163,13 @@ namespace dorriTo
             // Values 1, 2 and 3 pick CHT, CHS and ENG; any other value falls back to the English
             // manual.
             switch (g_config.UILang) {
-                case 1:
+                case (int)AppConfig.Lang.CHT:
                 manualFile = "Manual_CHT.url";
                 break;
-                case 2:
+                case (int)AppConfig.Lang.CHS:
                 manualFile = "Manual_CHS.url";
                 break;
-                case 3:
+                case (int)AppConfig.Lang.ENG:
                 manualFile = "Manual_ENG.url";
                 break;
                 default:
