@@ -408,11 +408,8 @@ namespace FoneSign
             DebugWriter.WriteLog("{MainWindow}[FindFontSize]...");
             float endFont = 100.0f;
             Font tempFont = null;
-            SolidBrush tempBrush = new SolidBrush(System.Drawing.Color.Black);
             System.Drawing.SizeF sizef = new System.Drawing.SizeF();
 
-            double W = 0;
-            double H = 0;
             while (endFont > 0.1f)
             {
                 tempFont = new Font("Verdana", endFont);
@@ -429,7 +426,6 @@ namespace FoneSign
                     endFont -= 0.05f;
                 }
             }
-            tempBrush.Dispose();
             DebugWriter.WriteLog("{MainWindow}[FindFontSize]...done");
             return endFont;
         }
@@ -491,8 +487,7 @@ namespace FoneSign
                 {
                     FontSize = FindFontSize(g, "", g_SignatureString, (int)g_rtPrintText.Width, (int)g_rtPrintText.Height);
 
-                    System.Drawing.FontStyle style = new System.Drawing.FontStyle();
-                    style = System.Drawing.FontStyle.Regular;
+                    System.Drawing.FontStyle style = System.Drawing.FontStyle.Regular;
                     if ((g_iFontStyle & FontStyle_Underline) > 0)
                     {
                         DebugWriter.WriteLog("fTextSize: Underline");
@@ -1100,7 +1095,7 @@ namespace FoneSign
             {
                 //AP focus
                 DebugWriter.WriteLog("{MainWindow}[WndProc](Msg : UDM_CB_MSG_FOR_RX_FOCUS_APP)...");
-                if ((System.IntPtr)wParam == (IntPtr)0)
+                if (wParam == IntPtr.Zero)
                 {
                     g_CurrentTargetAP = PPSignature.TargetAPId.TID_OTHER;
                     DebugWriter.WriteLog("g_CurrentTargetAP : " + g_CurrentTargetAP);
@@ -1854,7 +1849,7 @@ namespace FoneSign
             {
                 if (Product > (int)PPProduct.FONESIGN)
                 {
-                    int tmpProduct = (int)fePackage[(int)PPProtolIndex.PRODUCTID];
+                    int tmpProduct = fePackage[(int)PPProtolIndex.PRODUCTID];
                     if (tmpProduct != (int)PPProduct.FONESIGN)
                     {
                         DebugWriter.WriteLog("Not FoneSign Product , Now :"+ tmpProduct);
@@ -1871,7 +1866,7 @@ namespace FoneSign
                 }
                 else if (Product < g_ProtocolVersion_PC)
                 {
-                    int tmpProduct = (int)fePackage[(int)PPProtolIndex.PRODUCTID];
+                    int tmpProduct = fePackage[(int)PPProtolIndex.PRODUCTID];
                     if (tmpProduct != (int)PPProduct.FONESIGN)
                     {
                         DebugWriter.WriteLog("Not FoneSign Product , Now :" + tmpProduct);

@@ -66,19 +66,19 @@ namespace FoneSign.Class
             switch (CheckFrequence)
             {
                 case 0: //1 day
-                    delayDay = 0 + 1;
+                    delayDay = 1;
                     break;
 
                 case 1: // 7 days
-                    delayDay = 0 + 7;
+                    delayDay = 7;
                     break;
 
                 case 2: // 14 Day
-                    delayDay = 0 + 14;
+                    delayDay = 14;
                     break;
 
                 case 3: // 30 Day
-                    delayDay = 0 + 30;
+                    delayDay = 30;
                     break;
 
                 default:

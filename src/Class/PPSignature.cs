@@ -110,11 +110,9 @@ namespace FoneSign.Class
 
         public TargetAPId SendTransparentSignature(string strFilePath, Int32 iAutoFit = 1)
         {
-            TargetAPId enumReturn;
-            enumReturn = TargetAPId.TID_OTHER;
             // The cast does not validate, so an error code or unknown value comes back as an
             // unnamed TargetAPId that ToString logs as a plain number.
-            enumReturn = (TargetAPId) PPSig_SendTransparentSignature(g_uiServiceId, strFilePath, iAutoFit);
+            TargetAPId enumReturn = (TargetAPId) PPSig_SendTransparentSignature(g_uiServiceId, strFilePath, iAutoFit);
             DebugWriter.WriteLog("TargetId : " + enumReturn.ToString());
             return enumReturn;
         }
