@@ -1077,10 +1077,10 @@ namespace FoneSign
                 //Copy DataToBuffer
                 try
                 {
-                    BackgroundWorker bSendWordThread = new BackgroundWorker();
-                    bSendWordThread.DoWork += new DoWorkEventHandler(g_CopyRawDataAndDecode_DoWork);
-                    bSendWordThread.RunWorkerCompleted += new RunWorkerCompletedEventHandler(g_CopyRawDataAndDecode_RunWorkerCompleted);
-                    bSendWordThread.RunWorkerAsync();
+                    BackgroundWorker bCopyRawDataAndDecodeThread = new BackgroundWorker();
+                    bCopyRawDataAndDecodeThread.DoWork += new DoWorkEventHandler(g_CopyRawDataAndDecode_DoWork);
+                    bCopyRawDataAndDecodeThread.RunWorkerCompleted += new RunWorkerCompletedEventHandler(g_CopyRawDataAndDecode_RunWorkerCompleted);
+                    bCopyRawDataAndDecodeThread.RunWorkerAsync();
 
                 }
                 catch (Exception ex)
