@@ -37,9 +37,11 @@ namespace dorriTo
             INIFile ini;
 
             // The options show the stored settings, so OK keeps what the user does not change.
-            Btn_LangCHT.IsChecked = (g_config.UILang == (int)AppConfig.Lang.CHT);
-            Btn_LangCHS.IsChecked = (g_config.UILang == (int)AppConfig.Lang.CHS);
-            Btn_LangENG.IsChecked = (g_config.UILang == (int)AppConfig.Lang.ENG);
+            // Each AppConfig read parses Setting.ini again, so the language is read once.
+            int iLang = g_config.UILang;
+            Btn_LangCHT.IsChecked = (iLang == (int)AppConfig.Lang.CHT);
+            Btn_LangCHS.IsChecked = (iLang == (int)AppConfig.Lang.CHS);
+            Btn_LangENG.IsChecked = (iLang == (int)AppConfig.Lang.ENG);
             CB_AutoRun.IsChecked = (g_config.AutoRun == (int)AppConfig.ON_OFF.ON);
             CB_AutoUpdate.IsChecked = (g_config.AutoUpdate == (int)AppConfig.ON_OFF.ON);
             CB_AutoFit.IsChecked = (g_config.AutoFit == (int)AppConfig.ON_OFF.ON);
